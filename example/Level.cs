@@ -144,7 +144,7 @@ public class Level
     }
 
     /// <summary>
-    /// 代替物理引擎：把玩家与另一物体的接触消息发给双方
+    /// 代替物理引擎：触发消息发给玩家与另一物体双方，碰撞消息只发给另一物体（玩家没有碰撞回调）
     /// </summary>
     public void Contact(string message, Component other)
     {

@@ -91,6 +91,7 @@ public class JobTests
         Engine.Play(2);
         Assert.Equal(player.ClimbSpeed, body.velocity.y);
         Assert.True(animator.GetBool("climbup"));
+        Assert.True(animator.GetBool("bridgebottom"));
 
         level.Contact(Exit, level.BridgeBottom);
         player.transform.position = new Vector3(60, 3);
@@ -203,18 +204,22 @@ public class JobTests
         Assert.True(level.BossWall.audioSource.enabled);
     }
 
+    // 碰一次平台开动，再碰一次停下
     [Fact]
     public void Cranks()
     {
         var level = NewLevel();
-        foreach (var crank in new Component[] { level.CrankLeftRight, level.CrankUpDown })
+        foreach (var moving in new[] { true, false })
         {
-            level.Contact(Enter, crank);
-            Assert.False(crank.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled);
-            Assert.True(crank.transform.GetChild(1).GetComponent<SpriteRenderer>().enabled);
+            foreach (var crank in new Component[] { level.CrankLeftRight, level.CrankUpDown })
+            {
+                level.Contact(Enter, crank);
+                Assert.Equal(!moving, crank.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled);
+                Assert.Equal(moving, crank.transform.GetChild(1).GetComponent<SpriteRenderer>().enabled);
+            }
+            Assert.Equal(moving, level.PlatformLeftRight.enabled);
+            Assert.Equal(moving, level.PlatformUpDown.enabled);
         }
-        Assert.True(level.PlatformLeftRight.enabled);
-        Assert.True(level.PlatformUpDown.enabled);
     }
 
     [Fact]

@@ -118,21 +118,6 @@ public class RuleTests
     }
 
     [Fact]
-    public void CrankTouchedTwiceStopsItsPlatform()
-    {
-        var level = JobTests.NewLevel();
-        foreach (var crank in new Component[] { level.CrankLeftRight, level.CrankUpDown })
-        {
-            level.Contact(Enter, crank);
-            level.Contact(Enter, crank);
-            Assert.True(crank.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled);
-            Assert.False(crank.transform.GetChild(1).GetComponent<SpriteRenderer>().enabled);
-        }
-        Assert.False(level.PlatformLeftRight.enabled);
-        Assert.False(level.PlatformUpDown.enabled);
-    }
-
-    [Fact]
     public void OnlyAGroundedPlayerIsCarried()
     {
         var level = JobTests.NewLevel();

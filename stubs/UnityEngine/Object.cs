@@ -172,7 +172,9 @@ namespace UnityEngine
                     var scripts = GameObject.all.ToArray().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray();
                     foreach (var script in scripts)
                     {
-                        if (script.destroyed || !script.enabled || !script.gameObject.activeInHierarchy || script.started != (step != "Start"))
+                        // Start 只在脚本的第一帧之前调用一次
+                        bool wrongStep = step == "Start" ? script.started : !script.started;
+                        if (script.destroyed || !script.enabled || !script.gameObject.activeInHierarchy || wrongStep)
                         {
                             continue;
                         }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         None = 0,
         FreezePositionX = 1,
-        FreezePositionY = 2,
         FreezeRotation = 4,
         FreezeAll = 7
     }
