@@ -130,7 +130,7 @@ namespace UnityEngine
     public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 localPosition;
+        internal Vector3 localPosition;
         public Vector3 localScale = new Vector3(1, 1, 1);
         public Transform parent { get; private set; }
         public int childCount { get { return children.Count; } }
