@@ -517,7 +517,7 @@ public class PlayerController : MonoBehaviour
         {
             isHurt = false;
             isInvicible = false;
-            _animator.SetBool("hurt", isHurt);
+            _animator.SetBool(id_hurt, isHurt);
         }
     }
     //向上攀爬
